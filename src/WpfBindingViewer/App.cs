@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WpfBindingViewer
+{
+    public partial class App : Application
+    {
+    }
+}
