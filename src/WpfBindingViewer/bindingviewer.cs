@@ -44,15 +44,15 @@ namespace WpfBindingViewer
         /// <returns></returns>
         Binding CreateInstance(string type)
         {
-            string typeName = type;
+            string assemblyName = type;
             Assembly assembly = null;
             // アセンブリが同じ場合は記述を気にしておらず
             // 異なる場合（または他の方法で見つからない）時は、AssemblyQualifiedNameで記述する必要がある。
             if (type.IndexOf(',') > 0)
             {
                 // アセンブリ名の部分だけ取得し、アセンブリを読み込む。
-                typeName = type.Substring(type.IndexOf(',') + 1);
-                assembly = Assembly.Load(new AssemblyName(typeName));
+                assemblyName = type.Substring(type.IndexOf(',') + 1);
+                assembly = Assembly.Load(new AssemblyName(assemblyName));
             }
             else
             {
